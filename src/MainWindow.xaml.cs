@@ -111,9 +111,14 @@ namespace ExpressBiosInstaller
                 ShutdownOnError("Your system already has BIOS version:" + LocalRegistryData);
             }
 
-            // int.Parse throws if either regex found no standalone number; equal numbers with
-            // different strings pass as an upgrade.
-            if (int.Parse(ParseINFString) < int.Parse(RegistryDataBuilt))
+            // int.Parse throws if either regex found no standalone number. Past a lower first
+            // number, the standalone numbers of both versions are compared in order and the first
+            // that differs decides, so A01.26.0.0.0.1 against A01.26.0.0.0.2 is refused; equal
+            // numbers with different strings pass as an upgrade.
+            if (int.Parse(ParseINFString) < int.Parse(RegistryDataBuilt)
+                || ExcelExactRegistryFirst.Matches(ParseBioFileString).Cast<Match>()
+                    .Zip(ExcelExactRegistryFirst.Matches(RegistryDataBuilder).Cast<Match>(), (New, Old) => int.Parse(New.Value).CompareTo(int.Parse(Old.Value)))
+                    .FirstOrDefault(Order => Order != 0) < 0)
             {
                 ShutdownOnError("This tool does not allow you to downgrade to an earlier BIOS version.");
             }
