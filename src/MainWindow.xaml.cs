@@ -47,7 +47,9 @@ namespace ExpressBiosInstaller
                 }
                     catch (Exception ex)
                 {
-                        Console.WriteLine("Exception Occurred :{0},{1}", ex.Message, ex.StackTrace.ToString());
+                        // Shown without an owner: the window is open here, and an owner with
+                        // DefaultDesktopOnly is refused by MessageBox.
+                        MessageBox.Show(string.Format("Exception Occurred :{0}", ex.Message), "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
             }
             else
