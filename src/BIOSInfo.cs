@@ -46,8 +46,8 @@ namespace ExpressBiosInstaller
                     return BIOSVersion;
                 }
             }
-            // Returns empty when no line has the token, and then later Substring(0, 4) callers
-            // throw.
+            // Returns empty when no line has the token; CompareOnDeviceBios then refuses the file
+            // as incompatible.
             return "";
         }
 

@@ -98,9 +98,10 @@ namespace ExpressBiosInstaller
             Match RegistryMatch = ExcelExactRegistryFirst.Match(RegistryDataBuilder);
             string RegistryDataBuilt = RegistryMatch.Value;
             // The first four characters, e.g. "A01." from both strings, must match or the update
-            // is refused; strings shorter than four characters throw here.
-            string ParseBio = ParseBioFileString.Substring(0, 4); // Gets A01 hardware version from BIOS
-            string RegLocal = LocalRegistryData.Substring(0, 4); // gets A01 hardware version from PC registry
+            // is refused; a shorter string, such as the empty one from a .bio file without the
+            // token, is padded with spaces and so refused too.
+            string ParseBio = ParseBioFileString.PadRight(4).Substring(0, 4); // Gets A01 hardware version from BIOS
+            string RegLocal = LocalRegistryData.PadRight(4).Substring(0, 4); // gets A01 hardware version from PC registry
             if (RegLocal != ParseBio)
             {
                 ShutdownOnError("This BIOS update file is incompatible with this system.");
