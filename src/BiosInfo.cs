@@ -11,7 +11,7 @@ namespace ExpressBiosInstaller
     {
         public const string ExtractedFolder = "ExpressBiosUpdate";
         public const string BIOS_TOKEN = "$UBI";
-        public const string REGISTRY_VALUE = @"HARDWARE\DESCRIPTION\System\BIOS";
+        public const string REGISTRY_KEY = @"HARDWARE\DESCRIPTION\System\BIOS";
         public static string TempPath = Path.GetTempPath() + ExtractedFolder; // Current install Location INF/BIO
         /// <summary>
         /// These arrays are filled once, when the class is first touched; if TempPath does not
@@ -23,25 +23,23 @@ namespace ExpressBiosInstaller
         public static Object GetBIOSRegistryObject(string SubKeyValue)
         {
             // Throws if the BIOS key or value is missing; PullRegistryData catches that.
-            return Microsoft.Win32.Registry.LocalMachine.OpenSubKey(REGISTRY_VALUE).GetValue(SubKeyValue);
+            return Microsoft.Win32.Registry.LocalMachine.OpenSubKey(REGISTRY_KEY).GetValue(SubKeyValue);
         }
         
         //Gets value from BIO text file, mostly for displaying value
         public static string ParseBioFile()
         {
-            string LocalRegistryData = "";
+            string TokenText = "";
 
             foreach (var line in File.ReadLines(BiosFile[0])) // will get the first .bio file, there should be only one anyway.
             {
                 if (line.Contains(BIOS_TOKEN))
                 {
-                    // The offset 4 is the length of BIOS_TOKEN, so the text after the token is
-                    // searched.
-                    LocalRegistryData = line.Substring(line.IndexOf(BIOS_TOKEN) + 4);
+                    TokenText = line.Substring(line.IndexOf(BIOS_TOKEN) + BIOS_TOKEN.Length);
                     // Matches a word and five dot-separated parts, e.g. "A01.26.0.0.0.2" from the
                     // token line.
                     Regex BIOSVersioning = new Regex(@"\w+\.[a-zA-Z0-9]+\.[0-9]+\.[0-9]+\.[0-9]+\.[0-9]+");
-                    Match matchBIOSVersion = BIOSVersioning.Match(LocalRegistryData);
+                    Match matchBIOSVersion = BIOSVersioning.Match(TokenText);
                     string BIOSVersion = matchBIOSVersion.Value;
                     return BIOSVersion;
                 }
