@@ -22,20 +22,17 @@ namespace ExpressBiosInstaller
 
         public void INFInstaller()
         {
-            if (System.IO.Directory.Exists(BiosInfo.TempPath))
+            if (Directory.Exists(BiosInfo.TempPath))
                 {
-                string WorkingDir = "ExpressBiosUpdate";
-                string InfInstalllocation = System.IO.Path.GetTempPath() + WorkingDir; // Current install Location INF/BIO
                 try
                 {
-                    string myArgument = string.Format(InfInstalllocation);
                         System.Diagnostics.Process pWorking = new System.Diagnostics.Process
                         {
                             StartInfo =
                     {
-                        WorkingDirectory = myArgument,
+                        WorkingDirectory = BiosInfo.TempPath,
                         FileName = "DPInst.exe",
-                        Arguments = string.Format("/Q /SW /SA /el /f"),
+                        Arguments = "/Q /SW /SA /el /f",
                         CreateNoWindow = true,
                         WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
                         }
@@ -82,20 +79,19 @@ namespace ExpressBiosInstaller
 
         public void GetAndDisplayRegistryValue() //Gets and displays registry information + the new Bios information
         {
-            CurrentBios.Content = PullRegistryData().ToString();
-            NewBios.Content = BiosInfo.ParseBioFile().ToString();
+            CurrentBios.Content = PullRegistryData();
+            NewBios.Content = BiosInfo.ParseBioFile();
         }
 
         public void CompareOnDeviceBios() // Ensures system is ready for install, cancels if not
         {
-            string LocalRegistryData = PullRegistryData().ToString(); // Gets Bios version from the registry, example A01.1.0.0.0.0 (BIOSVersion)
+            string LocalRegistryData = PullRegistryData(); // Gets Bios version from the registry, example A01.1.0.0.0.0 (BIOSVersion)
             string ParseBioFileString = BiosInfo.ParseBioFile(); //Parses the .bio file that contains the $UBI token value A01.26.0.0.0.2 (BIOSVersion)
             // Compared with the registry number below; for A01.1.0.0.0.0 against A01.26.0.0.0.2
             // this is 1 versus 26.
             string ParseINFString = BiosInfo.ParseINFFile(); //Only gets the first standalone number of the new version
-            string RegistryDataBuilder = PullRegistryData().ToString(); //code gets converted to string
-            Regex ExcelExactRegistryFirst = new Regex(@"\b[0-9]+\b"); //Regex to get the first standalone number of the registry version
-            Match RegistryMatch = ExcelExactRegistryFirst.Match(RegistryDataBuilder);
+            Regex StandaloneNumber = new Regex(@"\b[0-9]+\b"); //Regex to get the standalone numbers of a version
+            Match RegistryMatch = StandaloneNumber.Match(LocalRegistryData);
             string RegistryDataBuilt = RegistryMatch.Value;
             // The first four characters, e.g. "A01." from both strings, must match or the update
             // is refused; a shorter string, such as the empty one from a .bio file without the
@@ -119,8 +115,8 @@ namespace ExpressBiosInstaller
             // that differs decides, so A01.26.0.0.0.1 against A01.26.0.0.0.2 is refused; equal
             // numbers with different strings pass as an upgrade.
             if (int.Parse(ParseINFString) < int.Parse(RegistryDataBuilt)
-                || ExcelExactRegistryFirst.Matches(ParseBioFileString).Cast<Match>()
-                    .Zip(ExcelExactRegistryFirst.Matches(RegistryDataBuilder).Cast<Match>(), (New, Old) => int.Parse(New.Value).CompareTo(int.Parse(Old.Value)))
+                || StandaloneNumber.Matches(ParseBioFileString).Cast<Match>()
+                    .Zip(StandaloneNumber.Matches(LocalRegistryData).Cast<Match>(), (New, Old) => int.Parse(New.Value).CompareTo(int.Parse(Old.Value)))
                     .FirstOrDefault(Order => Order != 0) < 0)
             {
                 ShutdownOnError("This tool does not allow you to downgrade to an earlier BIOS version.");
